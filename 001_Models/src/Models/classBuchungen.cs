@@ -1,0 +1,6 @@
+namespace WelriNia.Mobile.Models
+{
+    public class classBuchungen: classWPFPropertyChanged
+    {
+    }
+}

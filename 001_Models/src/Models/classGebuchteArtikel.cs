@@ -1,0 +1,23 @@
+using System.Collections.ObjectModel;
+
+namespace WelriNia.Mobile.Models
+{
+    public class classGebuchteArtikel: classWPFPropertyChanged
+    {
+        public System.Guid Artikel_ID { get; set; }
+        public string Artikel { get; set; }
+        private ObservableCollection<classKlassen.GebuchteArtikel> _List_Gebuchte_Artikel;
+        private classKlassen.GebuchteArtikel _Aktuelles_BuchungItem;
+
+        public ObservableCollection<classKlassen.GebuchteArtikel> List_Gebuchte_Artikel
+        {
+            get { return _List_Gebuchte_Artikel; }
+            set { _List_Gebuchte_Artikel = value; RaisePropertyChanged("List_Gebuchte_Artikel"); }
+        }
+        public classKlassen.GebuchteArtikel Aktuelles_BuchungItem
+        {
+            get { return _Aktuelles_BuchungItem; }
+            set { _Aktuelles_BuchungItem = value; RaisePropertyChanged("Aktuelles_BuchungItem"); }
+        }
+    }
+}

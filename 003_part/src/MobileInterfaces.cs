@@ -182,6 +182,12 @@ namespace WelriNia.MobileInterfaces
         public Parameter_Check_Geraet() { }
     }
 
+    public class Parameter_Get_Mitarbeiter
+    {
+        public Guid Kasse_Id { get; set; }
+        public Parameter_Get_Mitarbeiter() { }
+    }
+
     public class Answer_Check_Geraet
     {
         public string Status { get; set; }
@@ -196,6 +202,14 @@ namespace WelriNia.MobileInterfaces
         public string Meldung { get; set; }
         public Guid Token { get; set; }
         public Answer_Check_Login() { }
+    }
+
+    public class Answer_Get_Mitarbeiter
+    {
+        public string Status { get; set; }
+        public string Meldung { get; set; }
+        public List<MitarbeiterDTO> List_Mitarbeiter { get; set; }
+        public Answer_Get_Mitarbeiter() { }
     }
 
     public class Answer_Get_Artikel
@@ -487,6 +501,25 @@ namespace WelriNia.MobileInterfaces
         public string sBild { get; set; }
         public string sFarbe_Schrift { get; set; }
         public string sFarbe_Hintergrund { get; set; }
+        public List<classBemerkung> List_Bemerkungen { get; set; }
+    }
+
+    public class ArtikelDTO
+    {
+        public Guid Guid_Artikel { get; set; }
+        public Guid Guid_Artikelgruppe { get; set; }
+        public int iNummer { get; set; }
+        public string sBezeichnung { get; set; }
+        public string sInfo { get; set; }
+        public decimal dVerkaufspreis { get; set; }
+        public decimal? dMehrwertsteuer { get; set; }
+        public decimal? dMehrwertsteuer_Verringert { get; set; }
+        public bool bInUmatz { get; set; }
+        public bool bBemerkungPflicht { get; set; }
+        public string sFarbe_Hintergrund { get; set; }
+        public string sFarbe_Schrift { get; set; }
+        public int iMenge { get; set; }
+        public Guid Guid_Gang { get; set; }
         public List<classBemerkung> List_Bemerkungen { get; set; }
     }
 

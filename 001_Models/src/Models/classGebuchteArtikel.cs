@@ -6,15 +6,15 @@ namespace WelriNia.Mobile.Models
     {
         public System.Guid Artikel_ID { get; set; }
         public string Artikel { get; set; }
-        private ObservableCollection<classKlassen.GebuchteArtikel> _List_Gebuchte_Artikel;
-        private classKlassen.GebuchteArtikel _Aktuelles_BuchungItem;
+        private ObservableCollection<WelriNia.Mobile.classKlassen.GebuchteArtikel> _List_Gebuchte_Artikel;
+        private WelriNia.Mobile.classKlassen.GebuchteArtikel _Aktuelles_BuchungItem;
 
-        public ObservableCollection<classKlassen.GebuchteArtikel> List_Gebuchte_Artikel
+        public ObservableCollection<WelriNia.Mobile.classKlassen.GebuchteArtikel> List_Gebuchte_Artikel
         {
             get { return _List_Gebuchte_Artikel; }
             set { _List_Gebuchte_Artikel = value; RaisePropertyChanged("List_Gebuchte_Artikel"); }
         }
-        public classKlassen.GebuchteArtikel Aktuelles_BuchungItem
+        public WelriNia.Mobile.classKlassen.GebuchteArtikel Aktuelles_BuchungItem
         {
             get { return _Aktuelles_BuchungItem; }
             set { _Aktuelles_BuchungItem = value; RaisePropertyChanged("Aktuelles_BuchungItem"); }

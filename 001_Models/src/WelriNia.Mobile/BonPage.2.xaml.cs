@@ -6,14 +6,12 @@ using WelriNia.MobileInterfaces;
 using WelriNia.Mobile.Models;
 using Rg.Plugins.Popup.Services;
 using System.Threading;
-using WelriNia.Mobile.Klassen;
 using WelriNia.Mobile.Utility;
 using WelriNia.Mobile.Converter;
 using Newtonsoft.Json;
 
 namespace WelriNia.Mobile
 {    
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BonPage : TabbedPage
     {
 		private ToolbarItem ToolbarItem_Tisch;
@@ -35,12 +33,6 @@ namespace WelriNia.Mobile
 		private CustomButtonEnde Button_Buchen;
 		private CustomButtonEnde Button_Abbrechen;
 		private ContentPage ContentPage_Artikelgruppen;
-
-        public BonPage()
-        { 
-            InitializeComponent();
-			Init();
-        }
 
 		// Oberfläche aufbauen
 		private void InitializeComponent()
@@ -106,6 +98,7 @@ namespace WelriNia.Mobile
 
 			// Seite 1: Bon
 			ContentPage_Bon.Title = "Bon";
+			ContentPage_Bon.StyleId = "ContentPage_Bon";
 			ContentPage_Bon.Icon = "bon_schwarz.png";
 
 			var stackLayoutBon = new StackLayout();
@@ -120,9 +113,7 @@ namespace WelriNia.Mobile
 			listViewVerkauf.SelectionMode = ListViewSelectionMode.Single;
 			listViewVerkauf.ItemTapped += ListView_ItemTapped;
 			listViewVerkauf.SetBinding(ListView.SelectedItemProperty, "Aktuelles_VerkaufDTO");
-			var verkaufTemplateLoader = new VerkaufTemplate { root = this };
-			var verkaufTemplate = new DataTemplate(verkaufTemplateLoader.LoadDataTemplate);
-			verkaufTemplateLoader.parentValues = new object[] { verkaufTemplate, listViewVerkauf, stackLayoutBon, ContentPage_Bon, this };
+			var verkaufTemplate = (DataTemplate)LoadDataTemplate();
 			listViewVerkauf.ItemTemplate = verkaufTemplate;
 			stackLayoutBon.Children.Add(listViewVerkauf);
 
@@ -240,6 +231,7 @@ namespace WelriNia.Mobile
 
 			// Seite 2: Direkttasten
 			ContentPage_Direkttasten.Title = "Direkttasten";
+			ContentPage_Direkttasten.StyleId = "ContentPage_Direkttasten";
 			ContentPage_Direkttasten.Icon = "favoriten_schwarz.png";
 
 			var stackLayoutDirekttasten = new StackLayout();
@@ -249,9 +241,7 @@ namespace WelriNia.Mobile
 			listViewDirekttasten.VerticalOptions = LayoutOptions.FillAndExpand;
 			listViewDirekttasten.Margin = new Thickness(0, 0);
 			listViewDirekttasten.HasUnevenRows = true;
-			var direkttastenTemplateLoader = new DirekttastenTemplate { root = this };
-			var direkttastenTemplate = new DataTemplate(direkttastenTemplateLoader.LoadDataTemplate);
-			direkttastenTemplateLoader.parentValues = new object[] { direkttastenTemplate, listViewDirekttasten, stackLayoutDirekttasten, ContentPage_Direkttasten, this };
+			var direkttastenTemplate = CreateArtikelTemplate();
 			listViewDirekttasten.ItemTemplate = direkttastenTemplate;
 			stackLayoutDirekttasten.Children.Add(listViewDirekttasten);
 
@@ -306,6 +296,7 @@ namespace WelriNia.Mobile
 
 			// Seite 3: Artikelgruppen
 			ContentPage_Artikelgruppen.Title = "Artikelgruppen";
+			ContentPage_Artikelgruppen.StyleId = "ContentPage_Artikelgruppen";
 			ContentPage_Artikelgruppen.Icon = "artikelgruppen_schwarz.png";
 
 			var scrollViewArtikelgruppen = new ScrollView();
@@ -317,9 +308,7 @@ namespace WelriNia.Mobile
 			flexLayoutArtikelgruppen.Wrap = FlexWrap.Wrap;
 			flexLayoutArtikelgruppen.JustifyContent = FlexJustify.Start;
 			itemsControlArtikelgruppen.SetValue(ItemsControl.ItemsPanelProperty, flexLayoutArtikelgruppen);
-			var artikelgruppenTemplateLoader = new ArtikelgruppenTemplate { root = this };
-			var artikelgruppenTemplate = new DataTemplate(artikelgruppenTemplateLoader.LoadDataTemplate);
-			artikelgruppenTemplateLoader.parentValues = new object[] { artikelgruppenTemplate, itemsControlArtikelgruppen, stackLayoutArtikelgruppen, scrollViewArtikelgruppen, ContentPage_Artikelgruppen, this };
+			var artikelgruppenTemplate = Create_ArtikelgruppeTemplate();
 			itemsControlArtikelgruppen.SetValue(ItemsControl.ItemTemplateProperty, artikelgruppenTemplate);
 			stackLayoutArtikelgruppen.Children.Add(itemsControlArtikelgruppen);
 
@@ -327,162 +316,5 @@ namespace WelriNia.Mobile
 			ContentPage_Artikelgruppen.Content = scrollViewArtikelgruppen;
 			this.Children.Add(ContentPage_Artikelgruppen);
 		}
-
-		async void Init()
-		{			
-
-			var Item = new classBon();
-
-			this.BindingContext = Item;  //Binding anschließen
-
-			// Wenn der Mandant noch nicht inisialisiert ist dann wird kehrt man zurück auf Aktive Tische
-			if (GlobaleInfo.Mandant == 0 || GlobaleInfo.Tischnr == 0)
-            {
-				Klassen.classIOwnInterface.Benachrichtigung(GlobaleInfo.AktiveTischePage);
-				await Navigation.PopToRootAsync();
-				return;
-            }
-			
-			// Defaultbon synchronisieren
-			AnfrageSubController anfrage = new AnfrageSubController(MobileAppConfiguration.dicMandants[GlobaleInfo.Mandant].Url, "", MobileAppConfiguration.dicMandants[GlobaleInfo.Mandant].Timeout);
-			anfrage.DefaultbonSynchronisieren("DefaultDTOReq", "DefaultDTOResult");
-
-			// Neuen Bon anlegen vom Abrechnen und TischWarteListe werden angezeigt wenn sie anfällig sind
-			Item.StartWindow();
-
-			// Falls ein Mobiles drucken Stattfindet wird hier auf das Ergebnis gewartet (Von nicht gedruckten Sachen auch)
-			Item.MobilesDruckErgebnisBekommen();
-
-			// Bondesign setzen
-			typeBon _TypeBon = DatenbankZugriff.Defaultbon();
-			if (_TypeBon != null)
-				GlobaleInfo.TypeBon = _TypeBon;
-
-			// ViewLink nachholen und 
-			ToolbarItem_Tisch.Text = "Tisch " + GlobaleInfo.Tischnr;
-			Button_Loeschen.BindingContext = List_Verkauf;
-			Button_Bearbeiten.BindingContext = List_Verkauf;
-			Button_Rabatt.BindingContext = List_Verkauf;
-
-			// Direkttasten deasktivieren oder aktivieren
-			if (GlobaleInfo.ScreenOrientation[1] == 0)
-			{
-				ToolbarItem_Naechster_Gang.IsEnabled = true;
-				ToolbarItem_Naechster_Gang.IsVisible = true;
-
-				ToolbarItem_Tisch_Separieren.IsEnabled = true;
-				ToolbarItem_Tisch_Separieren.IsVisible = true;
-			}
-			else
-			{
-				ToolbarItem_Naechster_Gang.IsEnabled = false;
-				ToolbarItem_Naechster_Gang.IsVisible = false;
-
-				ToolbarItem_Tisch_Separieren.IsEnabled = false;
-				ToolbarItem_Tisch_Separieren.IsVisible = false;
-			}
-		}
-
-
-		// Erste Seite für die Bonbearbeitung selber
-		private void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
-		{
-			ListView lv = sender as ListView;
-			if (lv.SelectedItem == null)
-				return;
-
-			// Setze den aktuellen Eintrag
-			var Item = (classBon)this.BindingContext;
-
-			Verkauf VerkaufDTO = (Verkauf)e.Item;
-
-			Item.Aktuelles_VerkaufDTO = VerkaufDTO;
-			Item.Aktueller_Index = List_Verkauf.SelectedItemIndices.FirstOrDefault();
-
-			List_Verkauf.Effects.Add(Xamarin.Forms.Effect.Resolve("Xamarin.TapTimerEffect"));
-			List_Verkauf.SelectedItem = null;
-		}
-
-
-        // Attribut bearbeiten
-        private void Button_Bearbeiten_Clicked(object sender, EventArgs e)
-        {
-		}
-
-		//  Position löschen
-		private void Button_Loeschen_Clicked(object sender, EventArgs e)
-		{
-		}
-
-
-		//  Bon wird gebucht
-		private void Button_Buchen_Clicked(object sender, EventArgs e)
-		{
-		}
-
-
-		//  Bon wird abgerechnet
-		private void Button_Abrechnen_Clicked(object sender, EventArgs e)
-		{
-			var Item = (classBon)this.BindingContext;
-
-			Item.AbrechnenEinleiten();
-		}
-
-		private void ToolbarItem_Tisch_Clicked(object sender, EventArgs e)
-		{
-			Button_Tisch_Schliessen_Clicked(null, null);
-		}
-
-		private void Button_Tisch_Schliessen_Clicked(object sender, EventArgs e)
-		{
-			var Item = (classBon)this.BindingContext;
-			
-			Item.Tisch_Schliessen();
-		}
-
-		private void ToolbarItem_Gast_Wechseln_Clicked(object sender, EventArgs e)
-		{
-		}
-
-		private void ToolbarItem_Tisch_Separieren_Clicked(object sender, EventArgs e)
-		{
-		}
-
-
-		// Weiterschalten zum nächsten Gang
-		private void ToolbarItem_Naechster_Gang_Clicked(object sender, EventArgs e)
-		{
-			
-			var Item = (classBon)this.BindingContext;
-
-			if (Item.Wechsel_Zu_Naechstem_Gang())
-			{ 
-				Button_Bond_Abbrechen2(sender);
-
-				bool boolErgebnis = true;
-
-				if (GlobaleInfo.boolKellnerwechsel && Item.Aktueller_GaengeDTO.NrGang == 0)
-					boolErgebnis = Item.Kellnerwechselbutton_Redirect(ToolbarItem_Gast_Wechseln.Text);
-
-				if (boolErgebnis && GlobaleInfo.boolPlatzwechsel && Item.Aktueller_GaengeDTO.NrGang == 0)
-					boolErgebnis = Item.Platzwechselbutton_Redirect(ToolbarItem_Tisch_Separieren.Text);
-
-				if (boolErgebnis && GlobaleInfo.boolMobileAuftrag)
-					Item.MobilerAuftrag();
-
-			}		
-		}
-		        
-		
-        private void TabbedPage_CurrentPageChanged(object sender, EventArgs e)
-        {
-			int i1 = this.Children.IndexOf(CurrentPage);
-
-			if ( i1 == 0 && GlobaleInfo.ScreenOrientation[1]==0)
-				ToolbarItem_Naechster_Gang.IsEnabled = true;
-			else
-				ToolbarItem_Naechster_Gang.IsEnabled = false;
-        }
     }
 }

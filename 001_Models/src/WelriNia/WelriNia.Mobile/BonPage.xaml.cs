@@ -5,34 +5,13 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using WelriNia.Interface;
 using WelriNia.Mobile.Models;
 using WelriNia.Mobile.Utility;
 
 namespace WelriNia.Mobile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BonPage : TabbedPage
     {
-        public delegate void NewMessageHandler(object sender, object e);
-
-        public event NewMessageHandler NewMessage;
-
-        Bonposition bonposition = new Bonposition();
-
-        List<Artikel> artikelliste = new List<Artikel>();
-
-        Artikelgruppe artikelgruppe = new Artikelgruppe();
-
-        List<KeyValuePair<int, int>> artikelAbbildungsliste = new List<KeyValuePair<int, int>>();
-
-        IDatabaseService databaseService;
-
-        public BonPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateArtikelTemplate()
         {
             return new DataTemplate(() =>
@@ -165,110 +144,6 @@ namespace WelriNia.Mobile
             }
 
             return null;
-        }
-
-        private void Button_Artikel_Neu_Clicked(object sender, EventArgs e)
-        {
-            BonAdd.Padding = 0;
-
-            NewMessage?.Invoke(this, null);
-        }
-        private void Button_Menge_Plus_Clicked(object sender, EventArgs e)
-        {
-            var button = sender as Button;
-
-            Artikel artikel = button.CommandParameter as Artikel;
-
-            artikelgruppe.Id = artikel.ArtikelgruppeId;
-
-            databaseService.GetArtikelgruppe(artikelgruppe);
-
-
-            if (artikelAbbildungsliste.Where(a => a.Key == artikel.Id).FirstOrDefault().Value < artikelgruppe.Maximalabbildungsanzahl)
-            {
-                artikel.Gesamtmenge++;
-
-                pVM.SummeMenge += 1;
-
-                if (artikel.Abfrage == "A" || artikel.Abfrage == "C")
-                {
-                    bonposition = GetBonposition(bonposition, artikel);
-                }
-
-                pVM.SummeBetrag = Convert.ToDecimal(pVM.SummeBetrag) + artikel.Preis;
-            }
-            else
-            {
-                artikel.Gesamtmenge = artikelgruppe.Maximalabbildungsanzahl;
-            }
-
-            if (artikel.Abfrage == "B" || artikel.Abfrage == "C")
-            {
-                ArtikelpositionBox(artikel);
-            }
-
-
-
-            Button_Gesamtsumme.IsEnabled = true;
-
-            Button_Gesamtsumme.BackgroundColor = Color.White;
-            Button_Gesamtsumme.BorderColor = Color.White;
-        }
-        private void Button_Menge_Minus_Clicked(object sender, EventArgs e)
-        {
-            var button = sender as Button;
-
-            Artikel artikel = button.CommandParameter as Artikel;
-
-
-            if (artikel.Gesamtmenge > 0)
-            {
-                artikel.Gesamtmenge--;
-
-                pVM.SummeMenge -= 1;
-
-                if (artikel.Abfrage == "A" || artikel.Abfrage == "C")
-                {
-                    bonposition.Menge = artikel.Gesamtmenge;
-                    bonposition.Einzelmenge--;
-                    bonposition.Positionsbetrag = bonposition.Einzelmenge * bonposition.Einzelbetrag
-                                                          + bonposition.Extraeinzelmenge * bonposition.Extraeinzelbetrag
-                                                          + bonposition.einzelbepfand * bonposition.Einzelmenge;
-                }
-
-                pVM.SummeBetrag = Convert.ToDecimal(pVM.SummeBetrag) - artikel.Preis;
-            }
-
-            if (artikel.Abfrage == "B" || artikel.Abfrage == "C")
-            {
-                ArtikelpositionBoxRemove(artikel);
-            }
-
-            if (Button_Gesamtsumme.Text == "0")
-            {
-                Button_Gesamtsumme.IsEnabled = false;
-
-                Button_Gesamtsumme.BackgroundColor = Color.LightGray;
-                Button_Gesamtsumme.BorderColor = Color.LightGray;
-            }
-        }
-
-
-        private void Button_Preis_Clicked(object sender, EventArgs e)
-        {
-            var button = sender as Button;
-
-            Artikel artikel = button.CommandParameter as Artikel;
-        }
-
-        private void Button_Bemerkung_Clicked(object sender, EventArgs e)
-        {
-            var button = sender as Button;
-
-            Artikel artikel = button.CommandParameter as Artikel;
-
-            BonRemark.IsVisible = true;
-            lbBemerkung.Text = artikel.Zusatz;
         }
     }
 }

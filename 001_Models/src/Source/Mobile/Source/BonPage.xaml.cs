@@ -13,7 +13,6 @@ using WelriNia.Mobile.Models;
 
 namespace WelriNia.Mobile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BonPage : TabbedPage
     {
         public BonPage(Guid Tisch_Id, string Tisch, int Gast)
@@ -50,20 +49,6 @@ namespace WelriNia.Mobile
             {
                 DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")",ex.Message, "OK");
             }
-        }
-
-        protected override async void OnAppearing()
-        {
-            ActivityIndicator_Warte.IsRunning = true;
-            ActivityIndicator_Warte.IsVisible = true;
-
-            classBon classContext = BindingContext as classBon;
-
-            await Get_Gaenge();
-            await Get_Verkauf();
-
-            ActivityIndicator_Warte.IsRunning = false;
-            ActivityIndicator_Warte.IsVisible = false;
         }
 
         private async Task<bool> Get_Verkauf()

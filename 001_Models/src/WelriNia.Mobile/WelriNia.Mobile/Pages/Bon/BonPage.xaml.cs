@@ -3,38 +3,14 @@ using System.Linq;
 
 using Newtonsoft.Json;
 
-using WelriNia.Base;
-using WelriNia.Base.Bon;
-using WelriNia.Base.Katalog;
-
-using WelriNia.Communication;
-
-using WelriNia.Mobile.Models.Bon;
-using WelriNia.Mobile.Models.Bon.MenDat;
-using WelriNia.Mobile.Models.Bon.Abwicklung;
-using WelriNia.Mobile.Models.Bon.Abo;
-using WelriNia.Mobile.Models.Katalog;
-using WelriNia.Mobile.Models.Navigation;
-using WelriNia.Mobile.Models.Sonder;
-using WelriNia.Mobile.Models.DependencyServices;
-
 using WelriNia.Mobile.Utility;
 using WelriNia.MobileInterfaces;
-using WelriNia.MobileInterfaces.BonClasses;
-using WelriNia.MobileInterfaces.CateringClasses;
 using Rg.Plugins.Popup.Extensions;
-using WelriNia.Mobile.Popups;
-using WelriNia.Mobile.Popups.ActionPopups;
-using static WelriNia.Mobile.Variable;
-using static WelriNia.Mobile.Models.Navigation.Navigation;
-using WelriNia.Mobile.Models.Device;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using WelriNia.Mobile.Models.Catering;
 
 namespace WelriNia.Mobile
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BonPage : TabbedPage
     {
       #region Templates
@@ -70,14 +46,6 @@ namespace WelriNia.Mobile
         return null;
       }
 
-      #endregion
-
-      #region Events
-
-      private async void Button_Artikelgruppe_Clicked(object sender, EventArgs e)
-      {
-        Select_Artikelgruppe(((WelriNia.Mobile.Utility.CustomButtonArtikelgruppe)sender).Index, 1);
-      }
       #endregion
 
     }

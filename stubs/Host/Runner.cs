@@ -4,7 +4,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
@@ -140,7 +140,14 @@ namespace WelriNia.Host
         void Post(Action action)
         {
             Interlocked.Increment(ref _activity);
-            _queue.Add(action);
+            try
+            {
+                _queue.Add(action);
+            }
+            catch (InvalidOperationException)
+            {
+                // The runner has ended: late continuations of its app go nowhere.
+            }
         }
 
         void Loop()
@@ -246,7 +253,7 @@ namespace WelriNia.Host
                     {
                         var row = cell;
                         var selected = list.SelectedItem != null && Equals(list.SelectedItem, row.BindingContext);
-                        lines.Add(new Line { Text = "Zeile: " + Summary(row) + (selected ? " *" : ""), Tap = () => list.SendTapped(row) });
+                        lines.Add(new Line { Text = "Zeile: " + Summary(row) + Colour(row.LogicalChildren.OfType<View>().FirstOrDefault()) + (selected ? " *" : ""), Tap = () => list.SendTapped(row) });
                         foreach (var button in Descendants(row).OfType<Button>().Where(IsShown))
                         {
                             var rowButton = button;
@@ -256,8 +263,7 @@ namespace WelriNia.Host
                     return;
                 case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
                     var recognizer = view.GestureRecognizers.OfType<TapGestureRecognizer>().First();
-                    var color = view.BackgroundColor.IsDefault ? "" : " [" + view.BackgroundColor.ToHex() + "]";
-                    lines.Add(new Line { Text = "Kachel: " + Summary(view) + color, Tap = () => recognizer.SendTapped(view) });
+                    lines.Add(new Line { Text = "Kachel: " + Summary(view) + Colour(view), Tap = () => recognizer.SendTapped(view) });
                     return;
             }
             foreach (var child in element.LogicalChildren.ToList())
@@ -270,6 +276,8 @@ namespace WelriNia.Host
             var key = Application.Current.Resources.FirstOrDefault(r => r.Value == button.Style && button.Style != null).Key;
             return text + (key != null ? " (" + key + ")" : "") + (button.IsEnabled ? "" : " (gesperrt)");
         }
+
+        static string Colour(View view) => view == null || view.BackgroundColor.IsDefault ? "" : " [" + view.BackgroundColor.ToHex() + "]";
 
         static bool IsShown(Element element)
         {
@@ -287,44 +295,38 @@ namespace WelriNia.Host
                 .Where(t => !string.IsNullOrEmpty(t)));
     }
 
-    // Counts the HTTP requests in flight (through the HttpClient diagnostics), so a command waits for them.
-    static class HttpWatch
+    // Counts the HTTP requests in flight (HttpClient's own telemetry: RequestStart is written as the app
+    // sends, RequestStop once the answer is read), so a command waits for them.
+    sealed class HttpWatch : EventListener
     {
-        static int _inFlight;
-        static long _activity;
-        static int _started;
+        static HttpWatch _instance;
+        int _inFlight;
+        long _activity;
 
-        public static int InFlight => Volatile.Read(ref _inFlight);
-        public static long Activity => Interlocked.Read(ref _activity);
+        public static int InFlight => Volatile.Read(ref _instance._inFlight);
+        public static long Activity => Interlocked.Read(ref _instance._activity);
 
         public static void Start()
         {
-            if (Interlocked.Exchange(ref _started, 1) == 0)
-                DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
-                {
-                    if (listener.Name == "HttpHandlerDiagnosticListener")
-                        listener.Subscribe(new Observer<KeyValuePair<string, object>>(OnEvent), (name, a, b) => true);
-                }));
+            if (_instance == null)
+                Interlocked.CompareExchange(ref _instance, new HttpWatch(), null);
         }
 
-        static void OnEvent(KeyValuePair<string, object> e)
+        protected override void OnEventSourceCreated(EventSource source)
         {
-            if (e.Key == "System.Net.Http.HttpRequestOut.Start")
+            if (source.Name == "System.Net.Http")
+                EnableEvents(source, EventLevel.Informational);
+        }
+
+        protected override void OnEventWritten(EventWrittenEventArgs e)
+        {
+            if (e.EventName == "RequestStart")
                 Interlocked.Increment(ref _inFlight);
-            else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+            else if (e.EventName == "RequestStop")
                 Interlocked.Decrement(ref _inFlight);
             else
                 return;
             Interlocked.Increment(ref _activity);
-        }
-
-        sealed class Observer<T> : IObserver<T>
-        {
-            readonly Action<T> _next;
-            public Observer(Action<T> next) { _next = next; }
-            public void OnNext(T value) => _next(value);
-            public void OnError(Exception error) { }
-            public void OnCompleted() { }
         }
     }
 }

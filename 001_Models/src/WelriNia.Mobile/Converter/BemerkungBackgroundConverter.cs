@@ -9,7 +9,7 @@ namespace WelriNia.Mobile.Converter
         // Zugeordnete Bemerkungen hervorheben
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (bool)value ? Color.LightGray : Color.Transparent;
+            return (bool)value ? Color.LightGray : Color.Default;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -98,13 +98,13 @@ namespace WelriNia.Host
 
         void OnAlert(object sender, AlertArguments alert)
         {
-            var text = $"Hinweis: {alert.Title}: {alert.Message}";
+            var text = $"Dialog: {alert.Title}: {alert.Message}";
             Alerts.Add(text);
             Output?.Invoke(text);
         }
 
         // Runs the action on the UI thread, waits until the work it started has settled, then renders.
-        void Run(Action action)
+        public void Run(Action action)
         {
             Post(action);
             var deadline = DateTime.UtcNow.AddSeconds(20);
@@ -223,7 +223,7 @@ namespace WelriNia.Host
 
         static void Walk(Element element, List<Line> lines)
         {
-            if (element is VisualElement visual && !visual.IsVisible)
+            if (element is VisualElement visual && (!visual.IsVisible || Collapsed(visual)))
                 return;
             switch (element)
             {
@@ -272,17 +272,28 @@ namespace WelriNia.Host
 
         static string Describe(Button button)
         {
-            var text = string.IsNullOrEmpty(button.Text) ? "[" + button.Image?.File + "]" : button.Text;
+            var text = !string.IsNullOrEmpty(button.Text) ? button.Text : button.Image != null ? "[" + button.Image.File + "]" : button.StyleId;
             var key = Application.Current.Resources.FirstOrDefault(r => r.Value == button.Style && button.Style != null).Key;
             return text + (key != null ? " (" + key + ")" : "") + (button.IsEnabled ? "" : " (gesperrt)");
         }
 
         static string Colour(View view) => view == null || view.BackgroundColor.IsDefault ? "" : " [" + view.BackgroundColor.ToHex() + "]";
 
+        // A view in a grid row or column of absolute size 0 takes no room on the screen.
+        static bool Collapsed(VisualElement view)
+        {
+            if (!(view.Parent is Grid grid))
+                return false;
+            int row = (int)view.GetValue(Grid.RowProperty), column = (int)view.GetValue(Grid.ColumnProperty);
+            bool zero(GridLength length) => length.GridUnitType == GridUnitType.Absolute && length.Value == 0;
+            return (row < grid.RowDefinitions.Count && zero(grid.RowDefinitions[row].Height))
+                || (column < grid.ColumnDefinitions.Count && zero(grid.ColumnDefinitions[column].Width));
+        }
+
         static bool IsShown(Element element)
         {
             for (var e = element; e != null; e = e.Parent)
-                if (e is VisualElement visual && !visual.IsVisible)
+                if (e is VisualElement visual && (!visual.IsVisible || Collapsed(visual)))
                     return false;
             return true;
         }

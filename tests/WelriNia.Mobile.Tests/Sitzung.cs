@@ -40,8 +40,10 @@ namespace WelriNia.Mobile.Tests
         public string Bildschirm => _runner.Screen;
         public System.Collections.Generic.List<string> Hinweise => _runner.Alerts;
 
+        // Starts the app (again: as after closing it, with the settings file kept).
         public Sitzung Starten()
         {
+            _runner?.Dispose();
             _runner = new Runner(() => new App());
             return this;
         }
@@ -83,6 +85,8 @@ namespace WelriNia.Mobile.Tests
         public string Eingeben(string sTeil, string sText, int iWelche = 1) => _runner.Execute($"type {Zeile(sTeil, iWelche)} {sText}");
 
         public string Zurueck() => _runner.Execute("back");
+
+        public void Ausfuehren(Action aktion) => _runner.Run(aktion);
 
         public void Dispose()
         {

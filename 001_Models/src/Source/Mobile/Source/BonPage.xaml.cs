@@ -407,6 +407,7 @@ namespace WelriNia.Mobile
                         }
 
                         classContext.Aktuelles_ArtikelItem.Gesamtmenge--;
+                        classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.RemoveAt(classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Count - 1);
 
                         Button_Artikel.TextColor = Color.Red;
                         await Button_Artikel.ScaleTo(2, 200);

@@ -6,9 +6,7 @@ namespace WelriNia.Mobile.Tests
     {
         static Sitzung Gast2_Bezahlen(Sitzung sitzung)
         {
-            sitzung.Anmelden().Tisch("Tisch 2");
-            sitzung.Tippen("Zeile: Gast | 2");
-            sitzung.Tippen("Knopf: Übernehmen");
+            sitzung.Anmelden().Tisch("Tisch 2").Gast(2);
             sitzung.Tippen("Knopf: Rechnung");
             return sitzung;
         }

@@ -7,9 +7,7 @@ namespace WelriNia.Mobile.Tests
         [Fact]
         public void Gast_wechseln_zeigt_den_Bon_des_anderen_Gastes()
         {
-            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2");
-            sitzung.Tippen("Zeile: Gast | 1");
-            sitzung.Tippen("Knopf: Übernehmen");
+            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2").Gast(1);
 
             sitzung.Tippen("Symbol: Gast wechseln");
             sitzung.Eingeben("Eingabe: ", "2");
@@ -23,9 +21,7 @@ namespace WelriNia.Mobile.Tests
         [Fact]
         public void Naechster_Gang_wird_fuer_den_Tisch_gedruckt()
         {
-            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2");
-            sitzung.Tippen("Zeile: Gast | 1");
-            sitzung.Tippen("Knopf: Übernehmen");
+            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2").Gast(1);
 
             sitzung.Tippen("Symbol: Nächster Gang");
             sitzung.Tippen("Knopf: Übernehmen");
@@ -65,9 +61,7 @@ namespace WelriNia.Mobile.Tests
         {
             using var sitzung = new Sitzung();
             sitzung.Server.Daten.Einstellungen.TischSchließenIstGleichAbrechnen = true;
-            sitzung.Anmelden().Tisch("Tisch 2");
-            sitzung.Tippen("Zeile: Gast | 2");
-            sitzung.Tippen("Knopf: Übernehmen");
+            sitzung.Anmelden().Tisch("Tisch 2").Gast(2);
             Assert.DoesNotContain("Knopf: Rechnung", sitzung.Bildschirm);
 
             sitzung.Tippen("Knopf: Tisch schließen");

@@ -7,9 +7,7 @@ namespace WelriNia.Mobile.Tests
         [Fact]
         public void Separieren_bezahlt_den_verschobenen_Teil_und_der_Rest_bleibt_offen()
         {
-            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2");
-            sitzung.Tippen("Zeile: Gast | 1");
-            sitzung.Tippen("Knopf: Übernehmen");
+            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2").Gast(1);
             sitzung.Tippen("Symbol: Tisch separieren");
             Assert.Contains("Titel: Tisch 2 separieren", sitzung.Bildschirm);
 

@@ -71,6 +71,14 @@ namespace WelriNia.Mobile.Tests
             return this;
         }
 
+        // Chooses the guest in the popup of a table with several guests.
+        public Sitzung Gast(int iGast)
+        {
+            Tippen("Zeile: Gast | " + iGast);
+            Tippen("Knopf: Übernehmen");
+            return this;
+        }
+
         int Zeile(string sTeil, int iWelche)
         {
             var treffer = _runner.Lines.Select((l, i) => (l, i)).Where(z => z.l.Substring(4).Contains(sTeil)).ToList();

@@ -25,9 +25,7 @@ namespace WelriNia.Mobile.Tests
         [Fact]
         public void Gedruckte_Position_braucht_einen_Grund_und_wird_nicht_ueber_ihre_Menge_hinaus_storniert()
         {
-            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2");
-            sitzung.Tippen("Zeile: Gast | 1");
-            sitzung.Tippen("Knopf: Übernehmen");
+            using var sitzung = new Sitzung().Anmelden().Tisch("Tisch 2").Gast(1);
 
             sitzung.Tippen("Zeile: 2,0 | Pils");
             sitzung.Tippen("Knopf: [loeschen_32.png]");

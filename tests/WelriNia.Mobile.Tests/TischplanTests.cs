@@ -31,8 +31,7 @@ namespace WelriNia.Mobile.Tests
 
             sitzung.Tippen("Kachel: Tisch 2");
             Assert.Contains("Zeile: Gast | 1 | Offener Betrag:  | 24,90", sitzung.Bildschirm);
-            sitzung.Tippen("Zeile: Gast | 2");
-            sitzung.Tippen("Knopf: Übernehmen");
+            sitzung.Gast(2);
             Assert.Contains("Titel: Tisch 2 - Gast 2", sitzung.Bildschirm);
             Assert.Contains("Zeile: 1,0 | Rumpsteak | HG | 24,90 | 24,90 | medium", sitzung.Bildschirm);
             Assert.Contains("Symbol: 28,40", sitzung.Bildschirm);

@@ -99,15 +99,6 @@ namespace Xamarin.Forms
                 RaiseChanged(property, old, value);
         }
 
-        public void ClearValue(BindableProperty property)
-        {
-            var old = GetValue(property);
-            _localValues.Remove(property);
-            var now = GetValue(property);
-            if (!Equals(old, now))
-                RaiseChanged(property, old, now);
-        }
-
         internal void SetStyleValue(BindableProperty property, object value)
         {
             var old = GetValue(property);

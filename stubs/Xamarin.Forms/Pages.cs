@@ -50,9 +50,6 @@ namespace Xamarin.Forms
         public IList<ToolbarItem> ToolbarItems { get; }
         public INavigation Navigation => FindNavigationPage() ?? (INavigation)new NavigationPage.Unparented();
 
-        public event EventHandler Appearing;
-        public event EventHandler Disappearing;
-
         internal override IEnumerable<Element> LogicalChildren => ToolbarItems;
 
         NavigationPage FindNavigationPage()
@@ -81,7 +78,6 @@ namespace Xamarin.Forms
                 return;
             _hasAppeared = true;
             OnAppearing();
-            Appearing?.Invoke(this, EventArgs.Empty);
             VisibleChild?.SendAppearing();
         }
 
@@ -92,7 +88,6 @@ namespace Xamarin.Forms
             VisibleChild?.SendDisappearing();
             _hasAppeared = false;
             OnDisappearing();
-            Disappearing?.Invoke(this, EventArgs.Empty);
         }
 
         internal bool HasAppeared => _hasAppeared;
@@ -224,7 +219,6 @@ namespace Xamarin.Forms
         }
 
         public Page CurrentPage => _stack[_stack.Count - 1];
-        public Page RootPage => _stack[0];
 
         internal override Page VisibleChild => CurrentPage;
 

@@ -32,7 +32,6 @@ namespace Xamarin.Forms
         public static readonly Color White = FromRgb(255, 255, 255);
         public static readonly Color Red = FromRgb(255, 0, 0);
         public static readonly Color Green = FromRgb(0, 128, 0);
-        public static readonly Color Blue = FromRgb(0, 0, 255);
         public static readonly Color Gray = FromRgb(128, 128, 128);
         public static readonly Color LightGray = FromRgb(211, 211, 211);
         public static readonly Color Orange = FromRgb(255, 165, 0);
@@ -173,7 +172,6 @@ namespace Xamarin.Forms
         public static Keyboard Default { get; } = new Keyboard("Default");
         public static Keyboard Chat { get; } = new Keyboard("Chat");
         public static Keyboard Numeric { get; } = new Keyboard("Numeric");
-        public static Keyboard Text { get; } = new Keyboard("Text");
 
         internal static Keyboard Parse(string text)
         {

@@ -2,6 +2,7 @@ using Android.Views;
 using WelriNia.Mobile.Droid;
 using WelriNia.Mobile.Utility;
 using Xamarin.Forms;
+using TextAlignment = Xamarin.Forms.TextAlignment;
 using Xamarin.Forms.Platform.Android;
 [assembly: ExportRenderer(typeof(CustomButton), typeof(CustomButtonRenderer))]
 namespace WelriNia.Mobile.Droid

@@ -198,7 +198,8 @@ namespace WelriNiaServer
                     Artikelgruppe_Id = oStamm.Guid_Artikelgruppe,
                     Nummer = oStamm.iNummer,
                     Bezeichnung = oStamm.sBezeichnung,
-                    Preis = oGebucht.dVerkaufspreis,
+                    // The remarks' surcharges (negative: discounts) are billed with the article.
+                    Preis = oGebucht.dVerkaufspreis + (oGebucht.List_Bemerkungen?.Sum(b => b.dZuschlag_Abschlag) ?? 0m),
                     Menge = oGebucht.iMenge,
                     Mehrwertsteuer = oGebucht.dMehrwertsteuer ?? oStamm.dMehrwertsteuer ?? 0m,
                     Gang_Id = oGebucht.Guid_Gang,

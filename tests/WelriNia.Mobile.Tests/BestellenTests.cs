@@ -87,9 +87,16 @@ namespace WelriNia.Mobile.Tests
             Assert.Contains("Zeile: Pfeffersoße separat [#D3D3D3]", sitzung.Bildschirm);
             sitzung.Tippen("Knopf: Übernehmen");
 
+            sitzung.Tippen("Knopf: Wiener Schnitzel");
+            sitzung.Tippen("Knopf: [bemerkung_grau_32.png]", 3);
+            sitzung.Tippen("Zeile: extra Soße | 1,50");
+            sitzung.Tippen("Knopf: Übernehmen");
+
             sitzung.Tippen("Knopf: Buchen");
             sitzung.Tippen("Reiter: Bon");
             Assert.Contains("Zeile: 1,0 | Rumpsteak | 24,90 | 24,90 | blutig, Pfeffersoße separat", sitzung.Bildschirm);
+            Assert.Contains("Zeile: 1,0 | Wiener Schnitzel | 18,00 | 18,00 | extra Soße", sitzung.Bildschirm);
+            Assert.Contains("Symbol: 42,90", sitzung.Bildschirm);
         }
 
         [Fact]

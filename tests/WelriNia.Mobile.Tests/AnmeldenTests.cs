@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Xamarin.Forms;
@@ -15,6 +16,8 @@ namespace WelriNia.Mobile.Tests
             Assert.Contains("Popup: ServerAdressePopupView", sitzung.Bildschirm);
             sitzung.Eingeben("Eingabe: ", sitzung.Server.Adresse);
             sitzung.Tippen("Knopf: Übernehmen");
+            string sDatei = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WelriNia.Mobile.ini");
+            Assert.DoesNotContain('\0', File.ReadAllText(sDatei));
 
             sitzung.Tippen("Zeile: 1 - Anna Berger");
             sitzung.Eingeben("Eingabe: ", "1111");
@@ -28,6 +31,12 @@ namespace WelriNia.Mobile.Tests
             sitzung.Starten();
             Assert.Contains("Titel: WelriNia - Anmeldung", sitzung.Bildschirm);
             Assert.Contains("Zeile: 1 - Anna Berger *", sitzung.Bildschirm);
+            Assert.Empty(sitzung.Hinweise);
+
+            // Eine unlesbare Einstellungsdatei gilt als leer: wieder nach der Serveradresse fragen.
+            File.WriteAllText(sDatei, "kaputt");
+            sitzung.Starten();
+            Assert.Contains("Popup: ServerAdressePopupView", sitzung.Bildschirm);
             Assert.Empty(sitzung.Hinweise);
         }
 

@@ -22,7 +22,7 @@ namespace WelriNia.Mobile.Funktionen
                 else
                 {
                     string sDaten = File.ReadAllText(sDatei);
-                    return Convert_StringZuKlasse<classEinstellungen>(sDaten);
+                    return Convert_StringZuKlasse<classEinstellungen>(sDaten) ?? new classEinstellungen();
                 }
             }
             catch (Exception)
@@ -72,7 +72,7 @@ namespace WelriNia.Mobile.Funktionen
                     XmlSerializer xSerializer = new XmlSerializer(obj.GetType());
                     xSerializer.Serialize(xSTWriter, obj);
                 }
-                return Encoding.UTF8.GetString(xMSResult.GetBuffer());
+                return Encoding.UTF8.GetString(xMSResult.ToArray());
             }
             catch (Exception)
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace WelriNia.Mobile.Tests
@@ -22,6 +23,11 @@ namespace WelriNia.Mobile.Tests
             sitzung.Tippen("Option: ( )");
             Assert.Contains("Option: ( )", sitzung.Bildschirm);
             sitzung.Eingeben("Eingabe: ", "Firma Beispiel GmbH, Hauptstr. 1");
+            var wiederherstellen = sitzung.Anmeldung_ungueltig();
+            sitzung.Tippen("Knopf: Bezahlen");
+            Assert.Contains("Ungültige Anmeldung", sitzung.Hinweise.Single());
+            Assert.Contains("Knopf: Bezahlen", sitzung.Bildschirm);
+            wiederherstellen();
             sitzung.Tippen("Knopf: Bezahlen");
 
             Assert.Contains("Titel: WelriNia", sitzung.Bildschirm);
@@ -49,6 +55,18 @@ namespace WelriNia.Mobile.Tests
             sitzung.Tippen("Knopf: Auf Zimmer buchen");
             Assert.Contains("Sie haben keinen Gast ausgewählt", sitzung.Hinweise[1]);
             Assert.Contains("Knopf: Bezahlen", sitzung.Bildschirm);
+
+            sitzung.Tippen("Knopf: Bezahlen");
+            sitzung.Tippen("Knopf: Abbrechen");
+            Assert.Contains("Knopf: Bezahlen", sitzung.Bildschirm);
+
+            sitzung.Tippen("Knopf: Bezahlen");
+            sitzung.Tippen("Zeile: 205 | Weber, Klaus");
+            var wiederherstellen = sitzung.Anmeldung_ungueltig();
+            sitzung.Tippen("Knopf: Auf Zimmer buchen");
+            Assert.Contains("Ungültige Anmeldung", sitzung.Hinweise[2]);
+            Assert.Contains("Knopf: Bezahlen", sitzung.Bildschirm);
+            wiederherstellen();
 
             sitzung.Tippen("Knopf: Bezahlen");
             sitzung.Tippen("Zeile: 205 | Weber, Klaus");

@@ -96,6 +96,14 @@ namespace WelriNia.Mobile.Tests
 
         public void Ausfuehren(Action aktion) => _runner.Run(aktion);
 
+        // Der Server vergisst die Anmeldungen (wie nach einer Anmeldung auf einem anderen Gerät); das Ergebnis stellt sie wieder her.
+        public Action Anmeldung_ungueltig()
+        {
+            var gueltig = Server.Daten.Anmeldungen.ToList();
+            Server.Daten.Anmeldungen.Clear();
+            return () => gueltig.ForEach(a => Server.Daten.Anmeldungen[a.Key] = a.Value);
+        }
+
         public void Dispose()
         {
             if (_runner != null)

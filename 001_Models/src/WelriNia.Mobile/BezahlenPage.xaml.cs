@@ -77,6 +77,7 @@ namespace WelriNia.Mobile
                     return;
 
                 Bezahlt = true;
+                bool bBon = false;
                 
                 classBezahlen oClassBezahlen = (classBezahlen)this.BindingContext;
 
@@ -117,7 +118,7 @@ namespace WelriNia.Mobile
 
                         if (oClassZimmerGast != null && oClassZimmerGast.Aktueller_Gast != null)
                         {
-                            bool bBon = await this.Create_Bon(true, oClassZimmerGast.Aktueller_Gast);
+                            bBon = await this.Create_Bon(true, oClassZimmerGast.Aktueller_Gast);
                         }
                         else
                         {
@@ -139,10 +140,17 @@ namespace WelriNia.Mobile
                     ActivityIndicator_Warte.IsVisible = true;
                     ActivityIndicator_Warte.IsRunning = true;
 
-                    bool bBon = await this.Create_Bon();
+                    bBon = await this.Create_Bon();
 
                     ActivityIndicator_Warte.IsRunning = false;
                     ActivityIndicator_Warte.IsVisible = false;
+                }
+
+                // Ohne Bon (Fehler oder kein Zimmergast) bleibt der Tisch offen.
+                if (!bBon)
+                {
+                    Bezahlt = false;
+                    return;
                 }
                      
                 classGemeinsameVariablen.bTischSchliessen = true;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -24,7 +25,29 @@ namespace WelriNia.Mobile.Tests
             sitzung.Tippen("Knopf: Getränke");
             Assert.Contains("Titel: Getränke", sitzung.Bildschirm);
             sitzung.Tippen("Knopf: Pils 0,5l");
+            sitzung.Tippen("Knopf: Button_Preis", 3);
+            sitzung.Eingeben("Eingabe: ", "2");
+            sitzung.Tippen("Knopf: Übernehmen");
+            sitzung.Tippen("Knopf: 2 (Button_Artikel_Menge)");
+            Assert.Contains("Zeile: 1 | Pils 0,5l | 4,20 | 4,20", sitzung.Bildschirm);
+            sitzung.Tippen("Knopf: Cola 0,33l");
+            sitzung.Tippen("Knopf: 1 (Button_Artikel_Menge)");
+            Assert.Contains("Zeile: 0 | Cola 0,33l | 3,20 | 0,00", sitzung.Bildschirm);
+
+            var wiederherstellen = sitzung.Anmeldung_ungueltig();
             sitzung.Tippen("Knopf: Buchen");
+            Assert.Contains("Ungültige Anmeldung", sitzung.Hinweise.Single());
+            Assert.Contains("Titel: Getränke", sitzung.Bildschirm);
+            sitzung.Tippen("Knopf: Abbrechen");
+            Assert.Contains("Symbol: 22,90", sitzung.Bildschirm);
+            wiederherstellen();
+
+            sitzung.Tippen("Knopf: Getränke");
+            sitzung.Tippen("Knopf: Pils 0,5l");
+            sitzung.Tippen("Knopf: Buchen");
+            Assert.Contains("Symbol: 27,10", sitzung.Bildschirm);
+            sitzung.Tippen("Symbol: Tisch separieren");
+            sitzung.Tippen("Knopf: Abbrechen");
             Assert.Contains("Symbol: 27,10", sitzung.Bildschirm);
 
             sitzung.Tippen("Reiter: Bon");
@@ -37,7 +60,7 @@ namespace WelriNia.Mobile.Tests
             sitzung.Zurueck();
             Assert.Contains("Kachel: Tisch 1 | ", sitzung.Bildschirm);
             Assert.Contains("| 27,10 [#FFCDD2]", sitzung.Bildschirm);
-            Assert.Empty(sitzung.Hinweise);
+            Assert.Single(sitzung.Hinweise);
         }
 
         [Fact]
@@ -66,6 +89,18 @@ namespace WelriNia.Mobile.Tests
             Assert.Equal(2, sitzung.Bildschirm.Split('\n').Count(z => z.Contains("Cola 0,33l")));
             Assert.Contains("Zeile: 1,0 | Pils 0,5l | DS | 4,20", sitzung.Bildschirm);
             Assert.Contains("Symbol: 10,60", sitzung.Bildschirm);
+
+            sitzung.Tippen("Reiter: Direkttasten");
+            sitzung.Tippen("Knopf: Cola 0,33l");
+            sitzung.Tippen("Knopf: 3,20");
+            sitzung.Eingeben("Eingabe: ", "2");
+            sitzung.Tippen("Knopf: Übernehmen");
+            sitzung.Tippen("Knopf: 2 (Button_Artikel_Menge)");
+            Assert.Contains("Zeile: 1 | Cola 0,33l", sitzung.Bildschirm);
+            sitzung.Tippen("Knopf: Buchen");
+            sitzung.Tippen("Reiter: Bon");
+            Assert.Equal(3, sitzung.Bildschirm.Split('\n').Count(z => z.Contains("Cola 0,33l")));
+            Assert.Contains("Symbol: 13,80", sitzung.Bildschirm);
         }
 
         [Fact]
@@ -110,10 +145,12 @@ namespace WelriNia.Mobile.Tests
             sitzung.Tippen("Knopf: Übernehmen");
 
             sitzung.Tippen("Knopf: Pils 0,5l");
+            sitzung.Ausfuehren(() => CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("en-US"));
             sitzung.Tippen("Knopf: 4,20");
             sitzung.Eingeben("Eingabe: ", "2");
             sitzung.Eingeben("Eingabe: ", "3,9", 2);
             sitzung.Tippen("Knopf: Übernehmen");
+            sitzung.Ausfuehren(() => CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE"));
             Assert.Contains("Zeile: 2 | Pils 0,5l", sitzung.Bildschirm);
 
             sitzung.Tippen("Knopf: Buchen");

@@ -105,6 +105,7 @@ namespace WelriNia.Mobile
                 if (CurrentPage.StyleId == "ContentPage_Artikelgruppen")
                 {
                     _classBon.Summe = _classBon.Summe + classGemeinsameVariablen.dGebuchteSumme;
+                    classGemeinsameVariablen.dGebuchteSumme = 0;
                 }
 
                 _classBon = null;

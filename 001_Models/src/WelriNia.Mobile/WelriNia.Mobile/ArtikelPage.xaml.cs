@@ -48,11 +48,11 @@ namespace WelriNia.Mobile
         {
             try
             {
-                Book_Artikel();
+                Button_Uebernehmen_Clicked(null, null);
 
                 base.OnBackButtonPressed();
 
-                return false;
+                return true;
             }
             catch (Exception ex)
             {
@@ -258,7 +258,9 @@ namespace WelriNia.Mobile
                         }
 
                         classContext.Aktuelles_ArtikelItem.Gesamtmenge--;
-                        classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.RemoveAt(classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Count() - 1);
+                        if (--classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Last().Verkaufsmenge == 0)
+                            classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.RemoveAt(classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Count() - 1);
+                        classContext.Aktuelles_ArtikelItem.Gesamtpreis = classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Sum(f => f.Verkaufsmenge * f.Verkaufspreis);
 
                         Button_Artikel.TextColor = Color.Red;
                         await Button_Artikel.ScaleTo(2, 200);
@@ -273,13 +275,14 @@ namespace WelriNia.Mobile
                 else
                 {
                     classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Clear();
+                    classContext.Aktuelles_ArtikelItem.Gesamtpreis = Decimal.Zero;
 
                     if (classContext.Aktuelles_ArtikelItem.Gesamtmenge > 0)
                     {
                         classContext.Aktuelles_ArtikelItem.Gesamtmenge--;
 
                         Button_Artikel.TextColor = Color.Red;
-                        await Button_Artikel.ScaleTo(2, 2000);
+                        await Button_Artikel.ScaleTo(2, 200);
                         await Button_Artikel.ScaleTo(1, 200);
                         Button_Artikel.TextColor = Color.Black;
                     }
@@ -464,10 +467,12 @@ namespace WelriNia.Mobile
                     }
                     else
                     {
+                        await DisplayAlert("Fehler (" + MethodBase.GetCurrentMethod().DeclaringType.Name + "/" + MethodBase.GetCurrentMethod().Name + ")", answer.Meldung, "OK");
                         return false;
                     }
                 }
 
+                await DisplayAlert("Fehler (" + MethodBase.GetCurrentMethod().DeclaringType.Name + "/" + MethodBase.GetCurrentMethod().Name + ")", httpResponse.StatusCode.ToString(), "OK");
                 return false;
             }
             catch (Exception ex)
@@ -477,21 +482,24 @@ namespace WelriNia.Mobile
             }
         }
 
-        private async void Book_Artikel()
+        private async Task<bool> Book_Artikel()
         {
             try
             {
                 ActivityIndicator_Warte.IsVisible = true;
                 ActivityIndicator_Warte.IsRunning = true;
 
-                await Set_Artikel();
+                bool bGebucht = await Set_Artikel();
 
                 ActivityIndicator_Warte.IsRunning = false;
                 ActivityIndicator_Warte.IsVisible = false;
+
+                return bGebucht;
             }
             catch (Exception ex)
             {
                 await DisplayAlert("Fehler (" + MethodBase.GetCurrentMethod().DeclaringType.Name + "/" + MethodBase.GetCurrentMethod().Name + ")", ex.Message, "OK");
+                return false;
             }
         }
 
@@ -499,8 +507,8 @@ namespace WelriNia.Mobile
         {
             try
             {
-                Book_Artikel();
-                await Navigation.PopAsync();
+                if (await Book_Artikel())
+                    await Navigation.PopAsync();
             }
             catch (Exception ex)
             {
@@ -512,6 +520,8 @@ namespace WelriNia.Mobile
         {
             try
             {
+                // Nichts gebucht: die Bon-Seite zählt nichts hinzu.
+                classGemeinsameVariablen.dGebuchteSumme = 0;
                 Navigation.PopAsync();
             }
             catch (Exception ex)

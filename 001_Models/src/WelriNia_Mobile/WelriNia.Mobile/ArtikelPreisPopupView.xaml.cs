@@ -23,7 +23,7 @@ namespace WelriNia.Mobile
             try
             {
                 classArtikelPreis cArtikelPreis = this.BindingContext as classArtikelPreis;
-                cArtikelPreis.Verkaufspreis = Convert.ToDecimal(cArtikelPreis.Verkaufspreis1.Replace('.', ','));
+                cArtikelPreis.Verkaufspreis = Convert.ToDecimal(cArtikelPreis.Verkaufspreis1.Replace('.', ','), new System.Globalization.CultureInfo("de-DE"));
                 PageClosedTaskCompletionSource.SetResult(this);
             }
             catch (Exception ex)

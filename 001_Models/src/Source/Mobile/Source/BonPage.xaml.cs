@@ -407,7 +407,9 @@ namespace WelriNia.Mobile
                         }
 
                         classContext.Aktuelles_ArtikelItem.Gesamtmenge--;
-                        classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.RemoveAt(classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Count - 1);
+                        if (--classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Last().Verkaufsmenge == 0)
+                            classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.RemoveAt(classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Count - 1);
+                        classContext.Aktuelles_ArtikelItem.Gesamtpreis = classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Sum(f => f.Verkaufsmenge * f.Verkaufspreis);
 
                         Button_Artikel.TextColor = Color.Red;
                         await Button_Artikel.ScaleTo(2, 200);
@@ -427,6 +429,7 @@ namespace WelriNia.Mobile
                 // Alle Artikel löschen - Es sind nur maximal 1 Artikel buchbar.
 
                 classContext.Aktuelles_ArtikelItem.List_Gebuchte_Artikel.Clear();
+                classContext.Aktuelles_ArtikelItem.Gesamtpreis = 0m;
 
                 // Letztes Artikel löschen.
 

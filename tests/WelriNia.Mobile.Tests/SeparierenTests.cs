@@ -25,6 +25,12 @@ namespace WelriNia.Mobile.Tests
 
             sitzung.Tippen("Knopf: Rechnung");
             Assert.Contains("Symbol: 20,70", sitzung.Bildschirm);
+            sitzung.Tippen("Knopf: Abbrechen");
+            Assert.Contains("Text: 0,00", sitzung.Bildschirm);
+            sitzung.Tippen("Knopf: 2,0");
+            sitzung.Tippen("Knopf: 1,0", 2);
+            sitzung.Tippen("Knopf: Rechnung");
+            Assert.Contains("Symbol: 20,70", sitzung.Bildschirm);
             sitzung.Tippen("Knopf: Bezahlen");
             Assert.Contains("Titel: Tisch 2 separieren", sitzung.Bildschirm);
             Assert.Contains("Zeile: 1,0 | Pils 0,5l | 4,20 | 0", sitzung.Bildschirm);

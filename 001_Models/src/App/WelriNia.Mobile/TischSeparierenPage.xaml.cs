@@ -106,6 +106,7 @@ namespace WelriNia.Mobile
                     await Get_Verkauf();
                     ActivityIndicator_Warte.IsRunning = false;
                     ActivityIndicator_Warte.IsVisible = false;
+                    (BindingContext as Models.classTischSeparieren).Summe_Auf = 0;
                 }
             }
             catch (Exception ex)

@@ -78,7 +78,7 @@ namespace WelriNia.Mobile
                     string sBezeichnung = sTischplanBezeichnung;
                     Guid gTischplan_Id = Guid.Parse(sBezeichnung);
 
-                    Get_Tische(gTischplan_Id);
+                    await Get_Tische(gTischplan_Id);
 
                     ActivityIndicator_Warte.IsVisible = false;
                     ActivityIndicator_Warte.IsRunning = false;
@@ -181,7 +181,7 @@ namespace WelriNia.Mobile
                         ActivityIndicator_Warte.IsRunning = true;
 
                         string sBezeichnung = tabbedPage.CurrentPage.ClassId;
-                        Get_Tische(Guid.Parse(sBezeichnung));
+                        await Get_Tische(Guid.Parse(sBezeichnung));
 
                         ActivityIndicator_Warte.IsVisible = false;
                         ActivityIndicator_Warte.IsRunning = false;
@@ -201,7 +201,7 @@ namespace WelriNia.Mobile
         }
 
 
-        async void Get_Tische(Guid Guid_Tischplan)
+        async System.Threading.Tasks.Task Get_Tische(Guid Guid_Tischplan)
         {
             try
             {

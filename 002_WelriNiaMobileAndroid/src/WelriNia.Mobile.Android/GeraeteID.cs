@@ -41,7 +41,13 @@ namespace WelriNia.Mobile.Droid
             }
             catch
             {
-                return Android.OS.Build.Serial;
+                // Ohne Recht auf die IMEI: Seriennummer, sonst wie oben die Android-ID.
+                string serial = Android.OS.Build.Serial;
+                if (string.IsNullOrWhiteSpace(serial) || serial == "unknown" || serial == "0")
+                {
+                    serial = Android.Provider.Settings.Secure.GetString(Android.App.Application.Context.ContentResolver, Android.Provider.Settings.Secure.AndroidId);
+                }
+                return serial;
             }
         }
     }

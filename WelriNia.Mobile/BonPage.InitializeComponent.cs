@@ -113,8 +113,7 @@ namespace WelriNia.Mobile
 			listViewVerkauf.SelectionMode = ListViewSelectionMode.Single;
 			listViewVerkauf.ItemTapped += ListView_ItemTapped;
 			listViewVerkauf.SetBinding(ListView.SelectedItemProperty, "Aktuelles_VerkaufDTO");
-			var verkaufTemplate = (DataTemplate)LoadDataTemplate();
-			listViewVerkauf.ItemTemplate = verkaufTemplate;
+			listViewVerkauf.ItemTemplate = CreateVerkaufTemplate();
 			stackLayoutBon.Children.Add(listViewVerkauf);
 
 			var contentViewBonEnde = new ContentView();
@@ -241,8 +240,7 @@ namespace WelriNia.Mobile
 			listViewDirekttasten.VerticalOptions = LayoutOptions.FillAndExpand;
 			listViewDirekttasten.Margin = new Thickness(0, 0);
 			listViewDirekttasten.HasUnevenRows = true;
-			var direkttastenTemplate = CreateArtikelTemplate();
-			listViewDirekttasten.ItemTemplate = direkttastenTemplate;
+			listViewDirekttasten.ItemTemplate = CreateArtikelTemplate();
 			stackLayoutDirekttasten.Children.Add(listViewDirekttasten);
 
 			var contentViewDirekttastenEnde = new ContentView();
@@ -308,8 +306,7 @@ namespace WelriNia.Mobile
 			flexLayoutArtikelgruppen.Wrap = FlexWrap.Wrap;
 			flexLayoutArtikelgruppen.JustifyContent = FlexJustify.Start;
 			itemsControlArtikelgruppen.SetValue(ItemsControl.ItemsPanelProperty, flexLayoutArtikelgruppen);
-			var artikelgruppenTemplate = Create_ArtikelgruppeTemplate();
-			itemsControlArtikelgruppen.SetValue(ItemsControl.ItemTemplateProperty, artikelgruppenTemplate);
+			itemsControlArtikelgruppen.SetValue(ItemsControl.ItemTemplateProperty, Create_ArtikelgruppeTemplate());
 			stackLayoutArtikelgruppen.Children.Add(itemsControlArtikelgruppen);
 
 			scrollViewArtikelgruppen.Content = stackLayoutArtikelgruppen;

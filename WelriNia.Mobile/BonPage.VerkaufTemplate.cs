@@ -6,7 +6,7 @@ namespace WelriNia.Mobile
 {
     public partial class BonPage : TabbedPage
     {
-        private object LoadDataTemplate()
+        private DataTemplate CreateVerkaufTemplate()
         {
             return new DataTemplate(() =>
             {

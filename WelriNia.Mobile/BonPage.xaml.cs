@@ -116,13 +116,9 @@ namespace WelriNia.Mobile
 
                 Grid_Position_Bearbeiten.IsVisible = false;
 
-                // Die aufgerufene Seite ermitteln.
-
-                BonPage obj = (BonPage)sender;
-
                 // Wenn es die Rechnung ist, den Rechnungszustand aktualisieren.
 
-                if (obj.CurrentPage.StyleId == "ContentPage_Bon")
+                if (CurrentPage.StyleId == "ContentPage_Bon")
                 {
                     await Book_Artikel();
                     ActivityIndicator_Warte.IsVisible = true;
@@ -141,8 +137,6 @@ namespace WelriNia.Mobile
                     ActivityIndicator_Warte.IsVisible = true;
                     ActivityIndicator_Warte.IsRunning = true;
 
-                    classBon classContext = BindingContext as classBon;
-
                     await Get_Direkttasten();
                     await Get_Gaenge();
 
@@ -152,7 +146,7 @@ namespace WelriNia.Mobile
 
                 // Wenn es die Artikelseite ist, die gebuchten Artikel buchen.
 
-                if (obj.CurrentPage.StyleId == "ContentPage_Artikelgruppen")
+                if (CurrentPage.StyleId == "ContentPage_Artikelgruppen")
                 {
                     await Book_Artikel();
                 }

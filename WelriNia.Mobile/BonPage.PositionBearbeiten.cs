@@ -150,7 +150,7 @@ namespace WelriNia.Mobile
                 ActivityIndicator_Warte.IsVisible = true;
                 ActivityIndicator_Warte.IsRunning = true;
 
-                Parameter_Delete_Verkauf Para = new Parameter_Delete_Verkauf
+                Parameter_Delete_Verkauf Parameter_Delete = new Parameter_Delete_Verkauf
                 {
                     Mitarbeiter_Id = classGemeinsameVariablen.Mitarbeiter_ID,
                     Token = classGemeinsameVariablen.Security_Token,
@@ -162,23 +162,22 @@ namespace WelriNia.Mobile
                     GesamtMenge = classContext.Aktuelles_VerkaufDTO.MENGE
                 };
 
-                String Send_Para = JsonConvert.SerializeObject(Para);
+                String Send_Parameter_Delete = JsonConvert.SerializeObject(Parameter_Delete);
 
-                var Key_Values = new List<KeyValuePair<string, string>>
+                var KeyValues_Delete = new List<KeyValuePair<string, string>>
                 {
-                    new KeyValuePair<string, string>("Parameter", Send_Para),
+                    new KeyValuePair<string, string>("Parameter", Send_Parameter_Delete),
                 };
 
-                var var_Req = new FormUrlEncodedContent(Key_Values);
+                var req_Delete = new FormUrlEncodedContent(KeyValues_Delete);
 
-                HttpClient WebsClient = new HttpClient();
-                String Ruc_URI = classGemeinsameVariablen.sServer_Adresse + "/funktionen/Delete_Verkauf";
+                String RufURI_Delete = classGemeinsameVariablen.sServer_Adresse + "/funktionen/Delete_Verkauf";
 
-                var var_Response = await WebsClient.PostAsync(Ruc_URI, var_Req);
+                var response_Delete = await WebserverClient.PostAsync(RufURI_Delete, req_Delete);
 
-                if (var_Response.IsSuccessStatusCode)
+                if (response_Delete.IsSuccessStatusCode)
                 {
-                    String JSon_STRING = await var_Response.Content.ReadAsStringAsync();
+                    String JSon_STRING = await response_Delete.Content.ReadAsStringAsync();
 
                     Answer_Delete_Verkauf Answer = JsonConvert.DeserializeObject<Answer_Delete_Verkauf>(JSon_STRING);
 
@@ -198,7 +197,7 @@ namespace WelriNia.Mobile
                 }
                 else
                 {
-                    await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", var_Response.StatusCode.ToString(), "OK");
+                    await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", response_Delete.StatusCode.ToString(), "OK");
                 }
                 ActivityIndicator_Warte.IsRunning = false;
                 ActivityIndicator_Warte.IsVisible = false;
@@ -269,15 +268,15 @@ namespace WelriNia.Mobile
                     List_GebuchteArtikel.Add(Artikel);
                 }
 
-                #region POPUP-Nachricht Grund-Eingabe
-                GebuchteArtikelPopupView GrundEingabe = new GebuchteArtikelPopupView();
-                classGebuchteArtikel GrundContext = GrundEingabe.BindingContext as classGebuchteArtikel;
-                GrundContext.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
-                GrundContext.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
-                GrundContext.List_Gebuchte_Artikel = new ObservableCollection<classKlassen.GebuchteArtikel>(List_GebuchteArtikel);
-                await PopupNavigation.Instance.PushAsync(GrundEingabe);
+                #region POPUP gebuchte Artikel
+                GebuchteArtikelPopupView GebuchteArtikelPopup = new GebuchteArtikelPopupView();
+                classGebuchteArtikel GebuchteArtikelContext = GebuchteArtikelPopup.BindingContext as classGebuchteArtikel;
+                GebuchteArtikelContext.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
+                GebuchteArtikelContext.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
+                GebuchteArtikelContext.List_Gebuchte_Artikel = new ObservableCollection<classKlassen.GebuchteArtikel>(List_GebuchteArtikel);
+                await PopupNavigation.Instance.PushAsync(GebuchteArtikelPopup);
                 //Popup-Warten
-                var result = await GrundEingabe.PageClosedTask;
+                var result = await GebuchteArtikelPopup.PageClosedTask;
                 await PopupNavigation.Instance.PopAsync(true);
                 if (result == null)
                 {
@@ -328,15 +327,15 @@ namespace WelriNia.Mobile
             {
                 classBon classContext = this.BindingContext as classBon;
                 List<classKlassen.GebuchteArtikel> List_GebuchteArtikel = new List<classKlassen.GebuchteArtikel>();
-                #region POPUP-Nachricht Grund-Eingabe
-                GebuchteArtikelPopupView GrundEingabe = new GebuchteArtikelPopupView();
-                classGebuchteArtikel GrundContext = GrundEingabe.BindingContext as classGebuchteArtikel;
-                GrundContext.Artikel = classContext.Aktuelles_VerkaufDTO.BEZEICHNUNG;
-                GrundContext.Artikel_ID = classContext.Aktuelles_VerkaufDTO.ARTIKELSTAMM_ID;
-                GrundContext.List_Gebuchte_Artikel = new ObservableCollection<classKlassen.GebuchteArtikel>(List_GebuchteArtikel);
-                await PopupNavigation.Instance.PushAsync(GrundEingabe);
+                #region POPUP gebuchte Artikel
+                GebuchteArtikelPopupView GebuchteArtikelPopup = new GebuchteArtikelPopupView();
+                classGebuchteArtikel GebuchteArtikelContext = GebuchteArtikelPopup.BindingContext as classGebuchteArtikel;
+                GebuchteArtikelContext.Artikel = classContext.Aktuelles_VerkaufDTO.BEZEICHNUNG;
+                GebuchteArtikelContext.Artikel_ID = classContext.Aktuelles_VerkaufDTO.ARTIKELSTAMM_ID;
+                GebuchteArtikelContext.List_Gebuchte_Artikel = new ObservableCollection<classKlassen.GebuchteArtikel>(List_GebuchteArtikel);
+                await PopupNavigation.Instance.PushAsync(GebuchteArtikelPopup);
                 //Popup-Warten
-                var result = await GrundEingabe.PageClosedTask;
+                var result = await GebuchteArtikelPopup.PageClosedTask;
                 await PopupNavigation.Instance.PopAsync(true);
                 if (result == null)
                 {

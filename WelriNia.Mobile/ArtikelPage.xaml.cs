@@ -248,11 +248,11 @@ namespace WelriNia.Mobile
                         liste.Add(gebuchteArtikel);
                     }
 
-                    List<classKlassen.GebuchteArtikel> doubleList = liste.Select(s => new classKlassen.GebuchteArtikel { Gang_Bezeichnung = s.Gang_Bezeichnung, Verkaufsmenge = s.Verkaufsmenge, Verkaufspreis = s.Verkaufspreis, Bemerkungen = s.Bemerkungen }).ToList();
+                    List<classKlassen.GebuchteArtikel> liste_Vergleich = liste.Select(s => new classKlassen.GebuchteArtikel { Gang_Bezeichnung = s.Gang_Bezeichnung, Verkaufsmenge = s.Verkaufsmenge, Verkaufspreis = s.Verkaufspreis, Bemerkungen = s.Bemerkungen }).ToList();
 
-                    foreach (classKlassen.GebuchteArtikel item in doubleList)
+                    foreach (classKlassen.GebuchteArtikel item in liste_Vergleich)
                     {
-                        if (doubleList.Count(c => c.Gang_Bezeichnung == item.Gang_Bezeichnung && c.Verkaufsmenge == item.Verkaufsmenge && c.Verkaufspreis == item.Verkaufspreis && c.Bemerkungen == item.Bemerkungen) != liste.Count)
+                        if (liste_Vergleich.Count(c => c.Gang_Bezeichnung == item.Gang_Bezeichnung && c.Verkaufsmenge == item.Verkaufsmenge && c.Verkaufspreis == item.Verkaufspreis && c.Bemerkungen == item.Bemerkungen) != liste.Count)
                         {
                             break;
                         }
@@ -316,7 +316,7 @@ namespace WelriNia.Mobile
 
                     classBemerkungen classContext_Bemerkungen = bemerkungenPopupView.BindingContext as classBemerkungen;
                     classContext_Bemerkungen.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
-                    classContext_Bemerkungen.Artikel_ID = (Guid)classContext.Aktuelles_ArtikelItem.Artikel_ID;
+                    classContext_Bemerkungen.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
 
                     await PopupNavigation.Instance.PushAsync(bemerkungenPopupView, true);
                     BemerkungenPopupView result = await bemerkungenPopupView.PageClosedTask;
@@ -351,7 +351,7 @@ namespace WelriNia.Mobile
 
                     classArtikelPreis classContext_ArtikelPreis = artikelPreisPopupView.BindingContext as classArtikelPreis;
                     classContext_ArtikelPreis.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
-                    classContext_ArtikelPreis.Artikel_ID = (Guid)classContext.Aktuelles_ArtikelItem.Artikel_ID;
+                    classContext_ArtikelPreis.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
 
                     classContext_ArtikelPreis.Verkaufsmenge = 1;
                     classContext_ArtikelPreis.Verkaufspreis = classContext.Aktuelles_ArtikelItem.Preis;
@@ -550,7 +550,7 @@ namespace WelriNia.Mobile
 
                     classBemerkungen classContext_Bemerkungen = bemerkungenPopupView.BindingContext as classBemerkungen;
                     classContext_Bemerkungen.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
-                    classContext_Bemerkungen.Artikel_ID = (Guid)classContext.Aktuelles_ArtikelItem.Artikel_ID;
+                    classContext_Bemerkungen.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
 
                     await PopupNavigation.Instance.PushAsync(bemerkungenPopupView, true);
                     BemerkungenPopupView result = await bemerkungenPopupView.PageClosedTask;
@@ -638,10 +638,10 @@ namespace WelriNia.Mobile
 
                 GebuchteArtikelPopupView gebuchteArtikelPopupView = new GebuchteArtikelPopupView();
 
-                classGebuchteArtikel CONTEXT_classGebuchteArtikel  = gebuchteArtikelPopupView.BindingContext as classGebuchteArtikel;
-                CONTEXT_classGebuchteArtikel.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
-                CONTEXT_classGebuchteArtikel.Artikel_ID = (Guid)classContext.Aktuelles_ArtikelItem.Artikel_ID;
-                CONTEXT_classGebuchteArtikel.List_Gebuchte_Artikel =  new System.Collections.ObjectModel.ObservableCollection<classKlassen.GebuchteArtikel>(liste);
+                classGebuchteArtikel classContext_GebuchteArtikel = gebuchteArtikelPopupView.BindingContext as classGebuchteArtikel;
+                classContext_GebuchteArtikel.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
+                classContext_GebuchteArtikel.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
+                classContext_GebuchteArtikel.List_Gebuchte_Artikel =  new System.Collections.ObjectModel.ObservableCollection<classKlassen.GebuchteArtikel>(liste);
 
                 await PopupNavigation.Instance.PushAsync(gebuchteArtikelPopupView, true);
                 GebuchteArtikelPopupView result = await gebuchteArtikelPopupView.PageClosedTask;
@@ -703,13 +703,13 @@ namespace WelriNia.Mobile
                 {
                     ArtikelPreisPopupView artikelPreisPopupView = new ArtikelPreisPopupView();
 
-                    classArtikelPreis CONTEXT_classArtikelPreis  = artikelPreisPopupView.BindingContext as classArtikelPreis;
-                    CONTEXT_classArtikelPreis.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
-                    CONTEXT_classArtikelPreis.Artikel_ID = (Guid)classContext.Aktuelles_ArtikelItem.Artikel_ID;
+                    classArtikelPreis classContext_ArtikelPreis = artikelPreisPopupView.BindingContext as classArtikelPreis;
+                    classContext_ArtikelPreis.Artikel = classContext.Aktuelles_ArtikelItem.Bezeichnung;
+                    classContext_ArtikelPreis.Artikel_ID = classContext.Aktuelles_ArtikelItem.Artikel_ID;
 
-                    CONTEXT_classArtikelPreis.Verkaufsmenge = 1;
-                    CONTEXT_classArtikelPreis.Verkaufspreis = classContext.Aktuelles_ArtikelItem.Preis;
-                    CONTEXT_classArtikelPreis.Verkaufspreis1 = classContext.Aktuelles_ArtikelItem.Preis.ToString();
+                    classContext_ArtikelPreis.Verkaufsmenge = 1;
+                    classContext_ArtikelPreis.Verkaufspreis = classContext.Aktuelles_ArtikelItem.Preis;
+                    classContext_ArtikelPreis.Verkaufspreis1 = classContext.Aktuelles_ArtikelItem.Preis.ToString();
 
                     await PopupNavigation.Instance.PushAsync(artikelPreisPopupView, true);
                     ArtikelPreisPopupView result = await artikelPreisPopupView.PageClosedTask;

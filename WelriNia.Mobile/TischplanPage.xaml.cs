@@ -15,7 +15,7 @@ namespace WelriNia.Mobile
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TischplanPage : TabbedPage
     {
-        string sTischplanBezeichnung;
+        string sTischplan_Id;
         bool bProgrammStart = true;
 
         public TischplanPage()
@@ -69,16 +69,12 @@ namespace WelriNia.Mobile
                     }
                 }
 
-                if (!string.IsNullOrEmpty(sTischplanBezeichnung))
+                if (!string.IsNullOrEmpty(sTischplan_Id))
                 {
                     ActivityIndicator_Warte.IsVisible = true;
                     ActivityIndicator_Warte.IsRunning = true;
 
-
-                    string sBezeichnung = sTischplanBezeichnung;
-                    Guid gTischplan_Id = Guid.Parse(sBezeichnung);
-
-                    await Get_Tische(gTischplan_Id);
+                    await Get_Tische(Guid.Parse(sTischplan_Id));
 
                     ActivityIndicator_Warte.IsVisible = false;
                     ActivityIndicator_Warte.IsRunning = false;
@@ -99,10 +95,9 @@ namespace WelriNia.Mobile
             try {
                 
                 int iAktuellerGast = 0;
-                 var classContext = this.BindingContext;
-                var button = (StackLayout)sender;
+                var stackLayout = (StackLayout)sender;
 
-                classTischplan.TischItem Tisch = (classTischplan.TischItem)button.BindingContext;
+                classTischplan.TischItem Tisch = (classTischplan.TischItem)stackLayout.BindingContext;
 
                 if (!classGemeinsameVariablen.Einstellungen_Global.BonierenAlleTische
                     && Tisch.Mitarbeiter != Guid.Empty 
@@ -168,30 +163,24 @@ namespace WelriNia.Mobile
         {
             try
             {
-                var tabbedPage = (TabbedPage)sender;
-
-                if (tabbedPage.CurrentPage.ClassId != null)
+                if (CurrentPage.ClassId != null)
                 {
-                    if (tabbedPage.CurrentPage.ClassId != sTischplanBezeichnung)
+                    if (CurrentPage.ClassId != sTischplan_Id)
                     {
-
-                        var classContext = this.BindingContext;
-
                         ActivityIndicator_Warte.IsVisible = true;
                         ActivityIndicator_Warte.IsRunning = true;
 
-                        string sBezeichnung = tabbedPage.CurrentPage.ClassId;
-                        await Get_Tische(Guid.Parse(sBezeichnung));
+                        await Get_Tische(Guid.Parse(CurrentPage.ClassId));
 
                         ActivityIndicator_Warte.IsVisible = false;
                         ActivityIndicator_Warte.IsRunning = false;
                     }
 
-                    sTischplanBezeichnung = tabbedPage.CurrentPage.ClassId;
+                    sTischplan_Id = CurrentPage.ClassId;
                 }
                 else
                 {
-                    sTischplanBezeichnung = "";
+                    sTischplan_Id = "";
                 }
             }
             catch (Exception exp)
@@ -228,11 +217,11 @@ namespace WelriNia.Mobile
 
                 var httpresponse = await httpclient.PostAsync(classGemeinsameVariablen.sServer_Adresse + "/funktionen/Get_Tische", content);
 
-                if ((httpresponse.IsSuccessStatusCode) == true)
+                if (httpresponse.IsSuccessStatusCode == true)
                 {
                     var jsonresponse = await httpresponse.Content.ReadAsStringAsync();
 
-                    Answer_Get_Tische answer = Newtonsoft.Json.JsonConvert.DeserializeObject<Answer_Get_Tische>(jsonresponse.ToString());
+                    Answer_Get_Tische answer = Newtonsoft.Json.JsonConvert.DeserializeObject<Answer_Get_Tische>(jsonresponse);
 
                     if (answer.Status == "ok")
                     {
@@ -272,7 +261,7 @@ namespace WelriNia.Mobile
             }
             catch (Exception exp)
             {
-                await DisplayAlert("Fehler (" + System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodBase.GetCurrentMethod().Name + ")", exp.Message.ToString(), "OK");
+                await DisplayAlert("Fehler (" + System.Reflection.MethodBase.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodBase.GetCurrentMethod().Name + ")", exp.Message, "OK");
             }
         }
     }

@@ -164,16 +164,16 @@ namespace WelriNia.Mobile
                 Models.classTischSeparieren classContext = BindingContext as Models.classTischSeparieren;
                 classContext.List_Positionen = new ObservableCollection<Models.classTischSeparieren.SeparierenItem>();
 
-                foreach (var key in List_Verkauf)
+                foreach (var verkauf in List_Verkauf)
                 {
                     Models.classTischSeparieren.SeparierenItem obj = new Models.classTischSeparieren.SeparierenItem();
-                    obj.Artikel_ID = key.ARTIKELSTAMM_ID;
-                    obj.Bemerkungen = key.BEMERKUNGEN;
-                    obj.Bezeichnung = key.BEZEICHNUNG;
-                    obj.MengeVon = key.MENGE;
-                    obj.Preis = key.PREIS;
-                    obj.Verkauf_ID = key.TEMPVERKAUF_ID;
-                    obj.Nummer = key.NUMMER;
+                    obj.Artikel_ID = verkauf.ARTIKELSTAMM_ID;
+                    obj.Bemerkungen = verkauf.BEMERKUNGEN;
+                    obj.Bezeichnung = verkauf.BEZEICHNUNG;
+                    obj.MengeVon = verkauf.MENGE;
+                    obj.Preis = verkauf.PREIS;
+                    obj.Verkauf_ID = verkauf.TEMPVERKAUF_ID;
+                    obj.Nummer = verkauf.NUMMER;
                     obj.MengeAuf = 0;
 
                     classContext.List_Positionen.Add(obj);
@@ -268,14 +268,14 @@ namespace WelriNia.Mobile
 
                 List<TischSeparierenDTO> List_Artikel = new List<TischSeparierenDTO>();
 
-                foreach (Models.classTischSeparieren.SeparierenItem myClassKey in classContext.List_Positionen)
+                foreach (Models.classTischSeparieren.SeparierenItem position in classContext.List_Positionen)
                 {
-                    if (myClassKey.MengeAuf != 0)
+                    if (position.MengeAuf != 0)
                     {
                         TischSeparierenDTO myVerkauf = new TischSeparierenDTO();
-                        myVerkauf.VerkaufId = myClassKey.Verkauf_ID;
-                        myVerkauf.MengeVon = myClassKey.MengeVon;
-                        myVerkauf.MengeAuf = myClassKey.MengeAuf;
+                        myVerkauf.VerkaufId = position.Verkauf_ID;
+                        myVerkauf.MengeVon = position.MengeVon;
+                        myVerkauf.MengeAuf = position.MengeAuf;
 
                         List_Artikel.Add(myVerkauf);
                     }

@@ -242,8 +242,6 @@ namespace WelriNia.Mobile
         {
             try
             {
-                classBezahlen viewModel = (classBezahlen)this.BindingContext;
-
                 Parameter_Get_Gaeste oParameter_Get_Gaeste = new Parameter_Get_Gaeste
                 {
                            
@@ -365,7 +363,6 @@ namespace WelriNia.Mobile
 
         private void RadioButton_Ausserhaus_Toggled(object sender, ToggledEventArgs e)
         {
-            classBezahlen oClassBezahlen = (classBezahlen)this.BindingContext;
         }
 
 

@@ -27,8 +27,8 @@ namespace WelriNia.Mobile
             {
                 InitializeComponent();
 
-                classGastAuswahl tisch = this.BindingContext as classGastAuswahl;
-                Label_Titel.Text = tisch.Tisch + " - Gast auswählen";
+                classGastAuswahl classContext = this.BindingContext as classGastAuswahl;
+                Label_Titel.Text = classContext.Tisch + " - Gast auswählen";
 
                 PageClosedTaskCompletionSource = new TaskCompletionSource<GastAuswahlPopupView>();
             }

@@ -48,7 +48,6 @@ namespace WelriNia.Mobile.Funktionen
         {
             try 
             {
-                MemoryStream xMSResult = new MemoryStream();
                 using (System.IO.StreamReader sStreamReader = new StreamReader(new MemoryStream(Encoding.UTF8.GetBytes(sXMLDaten))))
                 {
                     XmlSerializer xSerializer = new XmlSerializer(typeof(T));

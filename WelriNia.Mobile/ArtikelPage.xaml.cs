@@ -459,7 +459,7 @@ namespace WelriNia.Mobile
                 if (httpResponse.IsSuccessStatusCode == true)
                 {
                     string sAntwort = await httpResponse.Content.ReadAsStringAsync();
-                    Answer_Get_Artikel answer = JsonConvert.DeserializeObject<Answer_Get_Artikel>(sAntwort);
+                    Answer_Set_Artikel answer = JsonConvert.DeserializeObject<Answer_Set_Artikel>(sAntwort);
 
                     if (answer.Status == "ok")
                     {

@@ -60,13 +60,13 @@ namespace WelriNia.Mobile
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
                     string strResult = await httpResponseMessage.Content.ReadAsStringAsync();
-                    Answer_Get_Artikel answer_Get_Artikel = JsonConvert.DeserializeObject<Answer_Get_Artikel>(strResult);
-                    if (answer_Get_Artikel.Status == "ok")
+                    Answer_Set_Artikel answer_Set_Artikel = JsonConvert.DeserializeObject<Answer_Set_Artikel>(strResult);
+                    if (answer_Set_Artikel.Status == "ok")
                     {                    
                         Button_Abbrechen_Clicked(null,null);
                         return true;
                     }
-                    else await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", answer_Get_Artikel.Meldung, "OK");
+                    else await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", answer_Set_Artikel.Meldung, "OK");
 
                 }
                 else await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", httpResponseMessage.StatusCode.ToString(), "OK");
@@ -297,12 +297,12 @@ namespace WelriNia.Mobile
                 if (httpResponseMessage.IsSuccessStatusCode)
                 {
                     string strResult = await httpResponseMessage.Content.ReadAsStringAsync();
-                    Answer_Print_Kuechenbeleg answer_Print_Kuechenbeleg = JsonConvert.DeserializeObject<Answer_Print_Kuechenbeleg>(strResult);
-                    if (answer_Print_Kuechenbeleg.Status == "ok")
+                    Answer_Print_NaechsterGang answer_Print_NaechsterGang = JsonConvert.DeserializeObject<Answer_Print_NaechsterGang>(strResult);
+                    if (answer_Print_NaechsterGang.Status == "ok")
                     {
                         return true;
                     }
-                    else await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", answer_Print_Kuechenbeleg.Meldung, "OK");
+                    else await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", answer_Print_NaechsterGang.Meldung, "OK");
                 }
                 else await DisplayAlert("Fehler (" + System.Reflection.MethodInfo.GetCurrentMethod().DeclaringType.Name + "/" + System.Reflection.MethodInfo.GetCurrentMethod().Name + ")", httpResponseMessage.StatusCode.ToString(), "OK");
                 return false;

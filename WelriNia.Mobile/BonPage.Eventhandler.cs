@@ -52,8 +52,8 @@ namespace WelriNia.Mobile
                 parameter_Set_Artikel.Tisch_Id = classContext.Tisch_ID;
                 parameter_Set_Artikel.Gast = classContext.Gast;
                 parameter_Set_Artikel.GastAnzahl = classGemeinsameVariablen.AnzahlGaeste;
-                string sNeuerartikel = JsonConvert.SerializeObject(parameter_Set_Artikel);
-                postData.Add(new KeyValuePair<string, string>("Parameter", sNeuerartikel));
+                string sParameter = JsonConvert.SerializeObject(parameter_Set_Artikel);
+                postData.Add(new KeyValuePair<string, string>("Parameter", sParameter));
                 FormUrlEncodedContent content = new FormUrlEncodedContent(postData);                
                 HttpClient httpClient = new HttpClient();              
                 HttpResponseMessage httpResponseMessage = await httpClient.PostAsync(classGemeinsameVariablen.sServer_Adresse + "/funktionen/Set_Artikel", content);              

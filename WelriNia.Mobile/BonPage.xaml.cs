@@ -382,8 +382,8 @@ namespace WelriNia.Mobile
 
                     // Die Vergleichsliste erstellen.
 
-                    List<classKlassen.GebuchteArtikel> List_Gebuchte_Artikel_Sortiert;
-                    List_Gebuchte_Artikel_Sortiert = List_Gebuchte_Artikel.Select(s => new classKlassen.GebuchteArtikel
+                    List<classKlassen.GebuchteArtikel> List_Gebuchte_Artikel_Vergleich;
+                    List_Gebuchte_Artikel_Vergleich = List_Gebuchte_Artikel.Select(s => new classKlassen.GebuchteArtikel
                     {
                         Gang_Bezeichnung = s.Gang_Bezeichnung,
                         Verkaufsmenge = s.Verkaufsmenge,
@@ -393,9 +393,9 @@ namespace WelriNia.Mobile
 
                     // Prüfen ob alle Buchungen gleich sind.
 
-                    foreach (classKlassen.GebuchteArtikel item in List_Gebuchte_Artikel_Sortiert)
+                    foreach (classKlassen.GebuchteArtikel item in List_Gebuchte_Artikel_Vergleich)
                     {
-                        if (List_Gebuchte_Artikel_Sortiert.Count(c => c.Gang_Bezeichnung == item.Gang_Bezeichnung && c.Verkaufsmenge == item.Verkaufsmenge && c.Verkaufspreis == item.Verkaufspreis && c.Bemerkungen == item.Bemerkungen) != List_Gebuchte_Artikel_Sortiert.Count)
+                        if (List_Gebuchte_Artikel_Vergleich.Count(c => c.Gang_Bezeichnung == item.Gang_Bezeichnung && c.Verkaufsmenge == item.Verkaufsmenge && c.Verkaufspreis == item.Verkaufspreis && c.Bemerkungen == item.Bemerkungen) != List_Gebuchte_Artikel_Vergleich.Count)
                         {
                             break;
                         }
